@@ -1,0 +1,7 @@
+namespace Celeste.Mod.shithelper {
+    /// <summary>
+    /// Empty; Everest exposes these as the mod's settings.
+    /// </summary>
+    public class shithelperModuleSettings : EverestModuleSettings {
+    }
+}
