@@ -1,0 +1,66 @@
+// Stand-in for the game's mod loader, written from what this project calls: the module base class and
+// its data slots, the log levels, and the attribute that names a map entity. Not the real loader.
+using System;
+using System.Collections.Generic;
+
+namespace Celeste.Mod
+{
+    /// <summary>
+    /// The loader creates a module, fills its slots with new objects of its three types, then calls Load.
+    /// </summary>
+    public abstract class EverestModule
+    {
+        public EverestModuleSettings _Settings;
+        public EverestModuleSession _Session;
+        public EverestModuleSaveData _SaveData;
+
+        public virtual Type SettingsType => null;
+        public virtual Type SessionType => null;
+        public virtual Type SaveDataType => null;
+
+        public abstract void Load();
+        public abstract void Unload();
+    }
+
+    public abstract class EverestModuleSettings
+    {
+    }
+
+    public abstract class EverestModuleSession
+    {
+    }
+
+    public abstract class EverestModuleSaveData
+    {
+    }
+
+    public enum LogLevel
+    {
+        Verbose,
+        Info
+    }
+
+    public static class Logger
+    {
+        private static readonly Dictionary<string, LogLevel> Levels = new();
+
+        public static void SetLogLevel(string tag, LogLevel level) => Levels[tag] = level;
+    }
+}
+
+namespace Celeste.Mod.Entities
+{
+    /// <summary>
+    /// The ids under which the loader builds this class from a room's data.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class CustomEntityAttribute : Attribute
+    {
+        public string[] IDs { get; }
+
+        public CustomEntityAttribute(params string[] ids)
+        {
+            IDs = ids;
+        }
+    }
+}
