@@ -111,7 +111,7 @@ public class JobTests
     {
         // Following neither axis binds nothing.
         var solid = new Solid(Vector2.Zero, 16, 16, true);
-        var (level, player) = Room(listener, [solid], [new Vector2(8, 8)], ("followX", false), ("followY", "false"));
+        var (level, player) = Room(listener, [solid], [new Vector2(8, 8)], ("followX", false), ("followY", false));
         Frames(level, 2);
         Assert.Equal(Vector2.Zero, solid.Position);
         Assert.Equal(0, solid.Depth);
