@@ -116,11 +116,11 @@ namespace Celeste.Mod.shithelper.Entities {
                     SetEntityPosition(currentPosition);
 
                 } else if (currentListeningState && player != null && !player.Dead) {
-                    Vector2 newTargetPosition = new Vector2(
+                    Vector2 newPosition = new Vector2(
                         FollowX ? player.Center.X + OffsetX : GetCurrentEntityPosition().X,
                         FollowY ? player.Center.Y + OffsetY : GetCurrentEntityPosition().Y
                     );
-                    SetEntityPosition(newTargetPosition);
+                    SetEntityPosition(newPosition);
                 }
             }
         }

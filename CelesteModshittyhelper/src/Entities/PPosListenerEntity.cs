@@ -104,11 +104,10 @@ public class PPosListenerEntity : Entity
             // switching off eases back there.
             if (player != null && currentListening && !player.Dead)
             {
-                var newTargetPosition = new Vector2(
+                targetPosition = new Vector2(
                     FollowX ? player.Center.X + OffsetX : GetCurrentEntityPosition().X,
                     FollowY ? player.Center.Y + OffsetY : GetCurrentEntityPosition().Y
                 );
-                targetPosition = newTargetPosition;
             }
             if (transitionProgress < 1f)
             {
