@@ -73,7 +73,7 @@ namespace Celeste.Mod.shithelper.Entities {
                         // transition.
                         wasListening = IsListening;
                         if (isEntityRotatingSpinner) {
-                            // A rotating spinner is positioned through its centre, not Position.
+                            // Fixes the spinner's place along its circle before it starts following.
                             selectedEntityAsRotateSpinner.rotationPercent = .2f;
                         }
                         break;
