@@ -94,7 +94,7 @@ public class JobTests
     }
 
     [Fact]
-    public void ListenerOf001ShiftsATrackSpinnersStartAndEnd()
+    public void ShittyhelperListenerShiftsATrackSpinnersStartAndEnd()
     {
         var spinner = new TrackSpinner(new EntityData { Nodes = [new Vector2(0, 40)] }, Vector2.Zero);
         var (level, _) = Room(typeof(Shitty.Entities.PPosListenerEntity), [spinner], [new Vector2(8, 8)]);
