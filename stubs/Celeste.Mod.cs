@@ -1,7 +1,6 @@
 // Stand-in for the game's mod loader, written from what this project calls: the module base class and
 // its data slots, the log levels, and the attribute that names a map entity. Not the real loader.
 using System;
-using System.Collections.Generic;
 
 namespace Celeste.Mod
 {
@@ -40,11 +39,14 @@ namespace Celeste.Mod
         Info
     }
 
+    /// <summary>
+    /// Nothing here writes a log, so a level that is set has nothing to filter.
+    /// </summary>
     public static class Logger
     {
-        private static readonly Dictionary<string, LogLevel> Levels = new();
-
-        public static void SetLogLevel(string tag, LogLevel level) => Levels[tag] = level;
+        public static void SetLogLevel(string tag, LogLevel level)
+        {
+        }
     }
 }
 
